@@ -26,11 +26,11 @@ namespace CajaLogica
         #endregion properties
 
         #region Constructor
-        /// <summary>
-        /// CAJ_ID and both dates are not assigned here, so they stay at their defaults.
-        /// </summary>
         public clsCaja(int CAJ_ID, int EMP_ID,string CAJ_DESCRIPCION, int CAJ_ESTADO, string CAJ_USUARIO_CREA, string CAJ_USUARIO_MODIFICA, DateTime CAJ_FECHA_CREA, DateTime CAJ_FECHA_MODIFICA, string CAJ_HOST)
         {
+            this.CAJ_ID = CAJ_ID;
+            this.CAJ_FECHA_CREA = CAJ_FECHA_CREA;
+            this.CAJ_FECHA_MODIFICA = CAJ_FECHA_MODIFICA;
             this.CAJ_DESCRIPCION = CAJ_DESCRIPCION;
             this.CAJ_ESTADO = CAJ_ESTADO;
             this.CAJ_USUARIO_CREA = CAJ_USUARIO_CREA;
