@@ -20,7 +20,7 @@ namespace CajaLogica.Tests
 
             clsCaja objLeida = clsCaja.funSelectDetalleCaja(objCaja.CAJ_ID, Ayuda.EMP);
             Assert.Equal("CAJA EDITADA", objLeida.CAJ_DESCRIPCION);
-            Assert.Equal("CAJERO1", objLeida.CAJ_USUARIO_CREA);
+            Assert.Equal(objCaja.CAJ_USUARIO_CREA, objLeida.CAJ_USUARIO_CREA);
             Assert.Equal("SUPERVISOR", objLeida.CAJ_USUARIO_MODIFICA);
             Assert.Equal(objCaja.CAJ_HOST, objLeida.CAJ_HOST);
 
