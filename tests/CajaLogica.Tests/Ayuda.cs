@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using CajaLogica;
 using MySqlConnector;
 
@@ -33,6 +34,35 @@ namespace CajaLogica.Tests
         public static int funMovimiento(int intAcjId, string strTipo, decimal decMonto, string strUsuario)
         {
             return clsMovimientoCaja.funInsert(new clsMovimientoCaja { ACJ_ID = intAcjId, CMV_TIPO_MOV_CJ = strTipo, CMV_MONTO = decMonto, CMV_USUARIO_CREA = strUsuario, CMV_TIPO_MOTIVOS = "VARIOS", CMV_DESCRIPCION = strTipo + " DE PRUEBA" }, EMP);
+        }
+
+        /// <summary>
+        /// A register opened with 100, an INGRESO of 20 and an EGRESO of 5: 115 in cash.
+        /// </summary>
+        public static clsCaja funCajaDelDia(out int intAcjId)
+        {
+            clsCaja objCaja = funCajaNueva();
+            intAcjId = funAbrir(objCaja, 100m);
+            funMovimiento(intAcjId, "INGRESO", 20m, objCaja.CAJ_USUARIO_CREA);
+            funMovimiento(intAcjId, "EGRESO", 5m, objCaja.CAJ_USUARIO_CREA);
+            return objCaja;
+        }
+
+        public static clsCierreCaja funIniciarCierre(clsCaja objCaja, int intAcjId)
+        {
+            clsCierreCaja objCierre = new clsCierreCaja(objCaja) { objAperturaCaja = new clsAperturaCaja { ACJ_ID = intAcjId }, CCH_USUARIO_CREA = objCaja.CAJ_USUARIO_CREA };
+            objCierre.CCH_ID = clsCierreCaja.funInsertCierre(objCierre);
+            return objCierre;
+        }
+
+        /// <summary>
+        /// One line of the cashier's count; with a balance type, a distributor line.
+        /// </summary>
+        public static int funContar(clsCierreCaja objCierre, int intTpaId, decimal decMonto, int? intTipoCuadre = null, decimal decValorCuadre = 0)
+        {
+            clsCierreCajero objLinea = new clsCierreCajero(intTpaId, decMonto, objCierre.CCH_USUARIO_CREA, DateTime.Now, 0, 1) { CCJ_TIPO_CUADRE = intTipoCuadre ?? 0, CCJ_CUADRE_VALOR = decValorCuadre };
+            objCierre.objCierreCajero = new List<clsCierreCajero> { objLinea };
+            return intTipoCuadre == null ? clsCierreCajero.funInsertCierreCajero(objCierre) : clsCierreCajero.funInsertCierreCajeroDis(objCierre);
         }
 
         /// <summary>
