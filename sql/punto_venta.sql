@@ -397,4 +397,191 @@ BEGIN
   END IF;
 END$$
 
+CREATE PROCEDURE prc_ptv_mantenimiento_forma_pago(
+  IN varSentencia VARCHAR(50), IN intidTipoPago VARCHAR(20), IN varDatosAdicionales VARCHAR(100),
+  IN varNumeroDocumento VARCHAR(50), IN varFechaInicio VARCHAR(20), IN varFechaFinal VARCHAR(20),
+  IN intIdDocumento INT, IN intIdEmpresa INT, IN varUsuarioCrea VARCHAR(50))
+BEGIN
+  IF varSentencia IN ('SELECT_PAGOS_DOCUMENTOS', 'SELECT_PAGOS_DOCUMENTO') THEN
+    SELECT f.FPA_ID, d.DOC_DOCUMENTO_REFERENCIA, d.DOC_FECHA, t.TPA_NOMBRE, f.FPA_VALOR, f.FPA_DATOS_ADICIONALES,
+           f.FPA_NUMERO_DOCUMENTO, d.DOC_USUARIO_CREA
+      FROM FORMA_PAGO f JOIN DOCUMENTO d ON d.DOC_ID = f.DOC_ID JOIN TIPO_PAGO t ON t.TPA_ID = f.TPA_ID
+     WHERE IF(varSentencia = 'SELECT_PAGOS_DOCUMENTO', f.DOC_ID = intIdDocumento,
+              (IFNULL(intidTipoPago, '') IN ('', '0') OR f.TPA_ID = intidTipoPago)
+          AND (IFNULL(varDatosAdicionales, '') IN ('', '0') OR f.FPA_DATOS_ADICIONALES = varDatosAdicionales)
+          AND (IFNULL(varNumeroDocumento, '') IN ('', '0') OR d.DOC_DOCUMENTO_REFERENCIA = varNumeroDocumento)
+          AND (IFNULL(varFechaInicio, '') = '' OR DATE(d.DOC_FECHA) >= varFechaInicio)
+          AND (IFNULL(varFechaFinal, '') = '' OR DATE(d.DOC_FECHA) <= varFechaFinal))
+     ORDER BY f.FPA_ID;
+  ELSEIF varSentencia = 'SELECT_REP_MODIFICACION' THEN
+    SELECT f.FPA_ID, d.DOC_DOCUMENTO_REFERENCIA, d.DOC_FECHA, t.TPA_NOMBRE, f.FPA_VALOR, f.FPA_DATOS_ADICIONALES,
+           f.FPA_NUMERO_DOCUMENTO, d.DOC_USUARIO_CREA, f.FPA_USUARIO_MODIFICA, f.FPA_FECHA_MODIFICA
+      FROM FORMA_PAGO f JOIN DOCUMENTO d ON d.DOC_ID = f.DOC_ID JOIN TIPO_PAGO t ON t.TPA_ID = f.TPA_ID
+     WHERE f.FPA_USUARIO_MODIFICA IS NOT NULL
+       AND (IFNULL(intIdEmpresa, 0) = 0 OR d.EMP_ID = intIdEmpresa)
+       AND (IFNULL(varUsuarioCrea, '') IN ('', '0') OR d.DOC_USUARIO_CREA = varUsuarioCrea)
+       AND (IFNULL(varNumeroDocumento, '') IN ('', '0') OR d.DOC_DOCUMENTO_REFERENCIA = varNumeroDocumento)
+       AND (IFNULL(intIdDocumento, 0) = 0 OR d.DOC_ID = intIdDocumento)
+       AND (IFNULL(varFechaInicio, '') = '' OR DATE(f.FPA_FECHA_MODIFICA) >= varFechaInicio)
+       AND (IFNULL(varFechaFinal, '') = '' OR DATE(f.FPA_FECHA_MODIFICA) <= varFechaFinal)
+     ORDER BY f.FPA_ID;
+  ELSEIF varSentencia = 'SELECT_FORMA_PAGO' THEN
+    SELECT TPA_ID, TPA_NOMBRE FROM TIPO_PAGO WHERE EMP_ID = intIdEmpresa ORDER BY TPA_ID;
+  ELSE
+    SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'prc_ptv_mantenimiento_forma_pago: sentencia desconocida';
+  END IF;
+END$$
+
+CREATE PROCEDURE prc_ptv_consulta_cajas(
+  IN varSentencia VARCHAR(50), IN intEmpId INT, IN datFecha DATETIME, IN intCajId INT, IN intCierreId INT,
+  IN varTPA VARCHAR(100), IN varTPD VARCHAR(100), IN varUsuario VARCHAR(50), IN datFechaHasta DATETIME,
+  IN varTipoCuadre VARCHAR(20), IN idEstadoCierreC INT, IN idEstadoCierreF INT, IN idEstadoCierreS INT,
+  IN varTipoMov VARCHAR(20))
+BEGIN
+  IF varSentencia IN ('SELECT CIERRE', 'SELECT CIERRE PENDIENTES') THEN
+    SELECT CCH_ID, CCH_FECHA FROM CIERRE_CAJA
+     WHERE EMP_ID = intEmpId AND (IFNULL(intCajId, 0) = 0 OR CAJ_ID = intCajId)
+       AND IF(varSentencia = 'SELECT CIERRE', CCH_ESTADO IN (1, 2) AND DATE(CCH_FECHA) = DATE(datFecha),
+              CCH_ESTADO = 0 AND DATE(CCH_FECHA) <= DATE(datFecha))
+     ORDER BY CCH_ID;
+  ELSEIF varSentencia = 'SELECT MOTIVO' THEN
+    SELECT IFNULL((SELECT CCH_MOTIVO FROM CIERRE_CAJA WHERE CCH_ID = intCierreId AND EMP_ID = intEmpId
+                      AND (IFNULL(intCajId, 0) = 0 OR CAJ_ID = intCajId)), '') AS CCH_MOTIVO;
+  ELSEIF varSentencia = 'SELECT_TOTAL_SISTEMA_VENTAS' THEN
+    SELECT t.TPA_NOMBRE AS TPA, fun_ptv_monto_sistema(h.ACJ_ID, t.TPA_ID) AS MONTO
+      FROM CIERRE_CAJA h JOIN TIPO_PAGO t ON t.EMP_ID = h.EMP_ID
+     WHERE h.CCH_ID = intCierreId AND h.EMP_ID = intEmpId ORDER BY t.TPA_ID;
+  ELSEIF varSentencia IN ('DETALLE', 'RECIBO', 'RECIBO_OTROS_PAGOS') THEN
+    SELECT t.TPA_NOMBRE AS TPA, td.TPD_NOMBRE AS TPD, SUM(f.FPA_VALOR) AS MONTO, COUNT(*) AS CCL_CANTIDAD,
+           IF(varSentencia = 'DETALLE', 'SISTEMA', 'RECIBO') AS TIPO
+      FROM CIERRE_CAJA h JOIN DOCUMENTO d ON d.ACJ_ID = h.ACJ_ID JOIN TIPO_DOCUMENTO td ON td.TPD_ID = d.TPD_ID
+      JOIN FORMA_PAGO f ON f.DOC_ID = d.DOC_ID JOIN TIPO_PAGO t ON t.TPA_ID = f.TPA_ID
+     WHERE h.CCH_ID = intCierreId AND h.EMP_ID = intEmpId
+       AND (td.TPD_NOMBRE = 'RECIBO') = (varSentencia <> 'DETALLE')
+       AND (varSentencia <> 'RECIBO_OTROS_PAGOS' OR t.TPA_NOMBRE <> 'EFECTIVO')
+       AND (IFNULL(varTPA, '') IN ('', '0') OR FIND_IN_SET(f.TPA_ID, varTPA))
+       AND (IFNULL(varTPD, '') IN ('', '0') OR FIND_IN_SET(d.TPD_ID, varTPD))
+     GROUP BY t.TPA_ID, t.TPA_NOMBRE, td.TPD_ID, td.TPD_NOMBRE
+    UNION ALL
+    SELECT t.TPA_NOMBRE, '', SUM(j.CCJ_MONTO), COUNT(*), 'CAJERO'
+      FROM CIERRE_CAJERO j JOIN TIPO_PAGO t ON t.TPA_ID = j.CCJ_TPA_ID
+     WHERE varSentencia = 'DETALLE' AND j.CCH_ID = intCierreId AND j.EMP_ID = intEmpId AND j.CCJ_ESTADO = 1
+       AND (IFNULL(varTPA, '') IN ('', '0') OR FIND_IN_SET(j.CCJ_TPA_ID, varTPA))
+     GROUP BY t.TPA_ID, t.TPA_NOMBRE
+     ORDER BY 5 DESC, 1, 2;
+  ELSEIF varSentencia = 'DETALLE DIS' THEN
+    SELECT j.CCJ_ID, j.CCJ_TPA_ID, t.TPA_NOMBRE, j.CCJ_MONTO, j.CCJ_TIPO_CUADRE, j.CCJ_CUADRE_VALOR
+      FROM CIERRE_CAJERO j JOIN TIPO_PAGO t ON t.TPA_ID = j.CCJ_TPA_ID
+     WHERE j.CCH_ID = intCierreId AND j.EMP_ID = intEmpId AND j.CCJ_ESTADO = 1
+       AND (IFNULL(varTPA, '') IN ('', '0') OR FIND_IN_SET(j.CCJ_TPA_ID, varTPA))
+     ORDER BY j.CCJ_ID;
+  ELSEIF varSentencia = 'CONTEO FACTURAS DIS' THEN
+    SELECT COUNT(*) AS DOCUMENTOS
+      FROM CIERRE_CAJA h JOIN DOCUMENTO d ON d.ACJ_ID = h.ACJ_ID JOIN TIPO_DOCUMENTO td ON td.TPD_ID = d.TPD_ID
+     WHERE h.CCH_ID = intCierreId AND h.EMP_ID = intEmpId AND td.TPD_NOMBRE = 'FACTURA';
+  ELSEIF varSentencia = 'SELECT CABECERA' THEN
+    SELECT h.CCH_FECHA, h.CCH_USUARIO_CREA, a.ACJ_FECHA_CREA, h.CCH_MOTIVO, h.CCH_USUARIO, h.CCH_SECUENCIA,
+           h.CCH_MONTO, h.CCH_TIPO_CUADRE AS CCH_CUADRE
+      FROM CIERRE_CAJA h JOIN APERTURA_CAJA a ON a.ACJ_ID = h.ACJ_ID
+     WHERE h.CCH_ID = intCierreId AND h.EMP_ID = intEmpId;
+  ELSEIF varSentencia = 'SELECT USUARIOS' THEN
+    SELECT DISTINCT CCH_USUARIO_CREA FROM CIERRE_CAJA
+     WHERE IFNULL(intEmpId, 0) = 0 OR EMP_ID = intEmpId ORDER BY CCH_USUARIO_CREA;
+  ELSEIF varSentencia = 'DETALLE DOCUMENTOS' THEN
+    SELECT e.EMP_NOMBRE, td.TPD_NOMBRE, t.TPA_NOMBRE, c.CAJ_DESCRIPCION AS CAJ_NOMBRE, h.CCH_USUARIO_CREA AS USU_NOMBRE,
+           d.DOC_FECHA, h.CCH_SECUENCIA, d.DOC_DOCUMENTO_REFERENCIA AS REF, r.TER_IDEN, r.TER_NOMBRE,
+           f.FPA_VALOR AS MONTO, fun_ptv_cuadre(h.CCH_TIPO_CUADRE) AS CUADRE, b.BCO_NOMBRE,
+           f.FPA_NUMERO_DOCUMENTO AS NRO_DOC
+      FROM CIERRE_CAJA h JOIN EMPRESA e ON e.EMP_ID = h.EMP_ID JOIN CAJA c ON c.CAJ_ID = h.CAJ_ID
+      JOIN DOCUMENTO d ON d.ACJ_ID = h.ACJ_ID JOIN TIPO_DOCUMENTO td ON td.TPD_ID = d.TPD_ID
+      JOIN FORMA_PAGO f ON f.DOC_ID = d.DOC_ID JOIN TIPO_PAGO t ON t.TPA_ID = f.TPA_ID
+      LEFT JOIN TERCERO r ON r.TER_ID = d.TER_ID LEFT JOIN BANCO b ON b.BCO_ID = f.BCO_ID
+     WHERE h.CCH_ESTADO IN (1, 2)
+       AND (IFNULL(intEmpId, 0) = 0 OR h.EMP_ID = intEmpId)
+       AND (IFNULL(intCierreId, 0) = 0 OR h.CCH_ID = intCierreId)
+       AND (IFNULL(intCajId, 0) = 0 OR h.CAJ_ID = intCajId)
+       AND (IFNULL(varUsuario, '') IN ('', '0') OR h.CCH_USUARIO_CREA = varUsuario)
+       AND (IFNULL(varTPA, '') IN ('', '0') OR FIND_IN_SET(f.TPA_ID, varTPA))
+       AND (IFNULL(varTPD, '') IN ('', '0') OR FIND_IN_SET(d.TPD_ID, varTPD))
+       AND (datFecha IS NULL OR DATE(h.CCH_FECHA) >= DATE(datFecha))
+       AND (datFechaHasta IS NULL OR DATE(h.CCH_FECHA) <= DATE(datFechaHasta))
+     ORDER BY h.CCH_ID, f.FPA_ID;
+  ELSEIF varSentencia = 'RESUMEN CIERRES' THEN
+    SELECT e.EMP_NOMBRE, c.CAJ_DESCRIPCION AS CAJ_NOMBRE, h.CCH_USUARIO_CREA AS USU_NOMBRE, h.CCH_USUARIO, h.CCH_FECHA,
+           h.CCH_SECUENCIA AS NROCIERRE, h.CCH_MONTO, h.CCH_MONTO - fun_ptv_total_sistema(h.ACJ_ID) AS DIF,
+           IFNULL((SELECT SUM(j.CCJ_MONTO) FROM CIERRE_CAJERO j WHERE j.CCH_ID = h.CCH_ID AND j.CCJ_ESTADO = 1
+                      AND j.CCJ_TPA_ID = t.TPA_ID), 0) AS CCJ_MONTO,
+           fun_ptv_monto_sistema(h.ACJ_ID, t.TPA_ID) AS CCL_MONTO, h.CCH_MOTIVO, fun_ptv_cuadre(h.CCH_TIPO_CUADRE) AS TIPO
+      FROM CIERRE_CAJA h JOIN EMPRESA e ON e.EMP_ID = h.EMP_ID JOIN CAJA c ON c.CAJ_ID = h.CAJ_ID
+      JOIN TIPO_PAGO t ON t.EMP_ID = h.EMP_ID AND t.TPA_NOMBRE = 'EFECTIVO'
+     WHERE h.CCH_ESTADO IN (1, 2)
+       AND (IFNULL(intEmpId, 0) = 0 OR h.EMP_ID = intEmpId)
+       AND (IFNULL(intCajId, 0) = 0 OR h.CAJ_ID = intCajId)
+       AND (IFNULL(varUsuario, '') IN ('', '0') OR h.CCH_USUARIO_CREA = varUsuario)
+       AND (IFNULL(varTipoCuadre, '') = '' OR FIND_IN_SET(h.CCH_TIPO_CUADRE, REPLACE(varTipoCuadre, ' ', '')))
+       AND DATE(h.CCH_FECHA) BETWEEN DATE(datFecha) AND DATE(datFechaHasta)
+     ORDER BY h.CCH_ID;
+  ELSEIF varSentencia IN ('RESUMEN CIERRES DIS', 'RESUMEN CIERRES AGR DIS') THEN
+    DROP TEMPORARY TABLE IF EXISTS tmp_resumen;
+    CREATE TEMPORARY TABLE tmp_resumen AS
+    SELECT e.EMP_NOMBRE, h.CCH_SECUENCIA AS NROCIERRE, h.CCH_FECHA, c.CAJ_DESCRIPCION AS CAJ_NOMBRE,
+           h.CCH_USUARIO_CREA AS USU_NOMBRE, t.TPA_NOMBRE AS FORMAPAGO, fun_ptv_cuadre(j.CCJ_TIPO_CUADRE) AS NOVEDAD,
+           h.CCH_MONTO, h.CCH_USUARIO, h.CCH_MOTIVO, j.CCJ_MONTO, fun_ptv_monto_sistema(h.ACJ_ID, t.TPA_ID) AS CCL_MONTO,
+           j.CCJ_CUADRE_VALOR, h.CCH_ID, j.CCJ_ID
+      FROM CIERRE_CAJA h JOIN EMPRESA e ON e.EMP_ID = h.EMP_ID JOIN CAJA c ON c.CAJ_ID = h.CAJ_ID
+      JOIN CIERRE_CAJERO j ON j.CCH_ID = h.CCH_ID AND j.CCJ_ESTADO = 1 JOIN TIPO_PAGO t ON t.TPA_ID = j.CCJ_TPA_ID
+     WHERE h.CCH_ESTADO IN (1, 2)
+       AND (IFNULL(intEmpId, 0) = 0 OR h.EMP_ID = intEmpId)
+       AND (IFNULL(intCajId, 0) = 0 OR h.CAJ_ID = intCajId)
+       AND (IFNULL(varUsuario, '') IN ('', '0') OR h.CCH_USUARIO_CREA = varUsuario)
+       AND ((idEstadoCierreC IS NULL AND idEstadoCierreF IS NULL AND idEstadoCierreS IS NULL)
+            OR j.CCJ_TIPO_CUADRE IN (idEstadoCierreC, idEstadoCierreF, idEstadoCierreS))
+       AND DATE(h.CCH_FECHA) BETWEEN DATE(datFecha) AND DATE(datFechaHasta);
+    IF varSentencia = 'RESUMEN CIERRES DIS' THEN
+      SELECT EMP_NOMBRE, NROCIERRE, CCH_FECHA, CAJ_NOMBRE, USU_NOMBRE, FORMAPAGO, NOVEDAD, CCH_MONTO, CCH_USUARIO,
+             CCH_MOTIVO, CCJ_MONTO, CCL_MONTO
+        FROM tmp_resumen ORDER BY CCH_ID, CCJ_ID;
+    ELSE
+      SELECT USU_NOMBRE, NOVEDAD, SUM(CCJ_CUADRE_VALOR) AS VALOR FROM tmp_resumen
+       GROUP BY USU_NOMBRE, NOVEDAD ORDER BY USU_NOMBRE, NOVEDAD;
+    END IF;
+    DROP TEMPORARY TABLE tmp_resumen;
+  ELSEIF varSentencia = 'DETALLE MOVIMIENTOS' THEN
+    SELECT e.EMP_NOMBRE, m.CMV_ID AS IDMOV,
+           IFNULL((SELECT MAX(CCH_SECUENCIA) FROM CIERRE_CAJA WHERE ACJ_ID = m.ACJ_ID AND CCH_ESTADO <> 3), 0) AS SECUENCIA,
+           m.CMV_TIPO_MOV_CJ AS TIPO, m.CMV_DT_FEC_CREA AS FECHA, c.CAJ_DESCRIPCION AS CAJA, m.CMV_USUARIO_CREA AS USU_NOMBRE,
+           m.CMV_DESCRIPCION, m.CMV_MONTO
+      FROM MOVIMIENTO_CAJA m JOIN APERTURA_CAJA a ON a.ACJ_ID = m.ACJ_ID JOIN CAJA c ON c.CAJ_ID = a.CAJ_ID
+      JOIN EMPRESA e ON e.EMP_ID = m.EMP_ID
+     WHERE m.CMV_ESTADO = 1
+       AND (IFNULL(intEmpId, 0) = 0 OR m.EMP_ID = intEmpId)
+       AND (IFNULL(intCajId, 0) = 0 OR a.CAJ_ID = intCajId)
+       AND (IFNULL(varUsuario, '') IN ('', '0') OR m.CMV_USUARIO_CREA = varUsuario)
+       AND (IFNULL(varTipoMov, '') IN ('', '0') OR m.CMV_TIPO_MOV_CJ = varTipoMov)
+       AND DATE(m.CMV_DT_FEC_CREA) BETWEEN DATE(datFecha) AND DATE(datFechaHasta)
+     ORDER BY m.CMV_ID;
+  ELSEIF varSentencia = 'DETALLE PRECIERRE' THEN
+    SELECT t.TPA_NOMBRE AS TPA, '' AS TPD, fun_ptv_monto_sistema(a.ACJ_ID, t.TPA_ID) AS MONTO
+      FROM APERTURA_CAJA a JOIN TIPO_PAGO t ON t.EMP_ID = a.EMP_ID
+     WHERE a.CAJ_ID = intCajId AND a.EMP_ID = intEmpId AND a.ACJ_ESTADO = 1
+     ORDER BY t.TPA_ID;
+  ELSEIF varSentencia = 'REPORTE_PRECIERRE' THEN
+    -- intCierreId trae el banco, varTPD la tarjeta y varTPA el tipo de pago
+    SELECT c.CAJ_DESCRIPCION AS Caja, d.DOC_USUARIO_CREA AS Usuario, d.DOC_FECHA AS Fecha, td.TPD_NOMBRE AS TPD,
+           t.TPA_NOMBRE AS TPA, r.TER_IDEN AS IdCliente, r.TER_NOMBRE AS NombreCliente, b.BCO_NOMBRE AS NombreBanco,
+           d.DOC_DOCUMENTO_REFERENCIA AS Referencia, f.FPA_NUMERO_DOCUMENTO AS NroDocumento, f.FPA_VALOR AS Monto
+      FROM DOCUMENTO d JOIN APERTURA_CAJA a ON a.ACJ_ID = d.ACJ_ID JOIN CAJA c ON c.CAJ_ID = a.CAJ_ID
+      JOIN TIPO_DOCUMENTO td ON td.TPD_ID = d.TPD_ID JOIN FORMA_PAGO f ON f.DOC_ID = d.DOC_ID
+      JOIN TIPO_PAGO t ON t.TPA_ID = f.TPA_ID LEFT JOIN TERCERO r ON r.TER_ID = d.TER_ID
+      LEFT JOIN BANCO b ON b.BCO_ID = f.BCO_ID
+     WHERE a.CAJ_ID = intCajId AND DATE(d.DOC_FECHA) = DATE(datFecha)
+       AND (IFNULL(intCierreId, 0) = 0 OR f.BCO_ID = intCierreId)
+       AND (IFNULL(varTPD, '') IN ('', '0') OR f.FPA_DATOS_ADICIONALES = varTPD)
+       AND (IFNULL(varTPA, '') IN ('', '0') OR f.TPA_ID = varTPA)
+     ORDER BY f.FPA_ID;
+  ELSE
+    SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'prc_ptv_consulta_cajas: sentencia desconocida';
+  END IF;
+END$$
+
 DELIMITER ;
