@@ -220,8 +220,8 @@ namespace CajaLogica
         #region consultas para ventas
         /// <summary>
         /// Returns the cash held for the company and user. The user is upper-cased and sent as the
-        /// host parameter. Any failure returns 0, including a null strUsuario, a DBNull scalar or a
-        /// connection error, so callers cannot tell an error apart from an empty drawer.
+        /// host parameter. A failure, such as a null strUsuario, a DBNull scalar or a connection
+        /// error, reaches the caller instead of reading as an empty drawer.
         /// </summary>
         public static decimal funEfectivoActual(int intEmpId, string strUsuario)
         {
@@ -239,7 +239,7 @@ namespace CajaLogica
             }
             catch (Exception)
             {
-                return 0;
+                throw;
             }
         }
         

@@ -268,7 +268,7 @@ namespace CajaLogica
             parameter[++index] = new SqlParameter("@varTPD", intTPD);
             parameter[++index] = new SqlParameter("@intCajId", intCajaId);
             parameter[++index] = new SqlParameter("@varUsuario", varUsuario);
-            parameter[++index] = new SqlParameter("@datFecha", datFecha.Value.Date);
+            parameter[++index] = new SqlParameter("@datFecha", datFecha?.Date);
             parameter[++index] = new SqlParameter("@datFechaHasta", datFechaHasta);
 
             using (SqlDataReader reader = SqlData.Reader(Constantes.BDD_PUNTO_VENTA, strSP, parameter))

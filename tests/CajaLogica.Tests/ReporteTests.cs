@@ -122,6 +122,8 @@ namespace CajaLogica.Tests
             clsReporteCaja objTarjeta = lstTodos.Single(r => r.Referencia == objDia.strTarjeta);
             Assert.Equal("TARJETA 50 CLIENTE PRUEBA BANCO DEL PACIFICO 1", $"{objTarjeta.TPA} {objTarjeta.Monto:0} {objTarjeta.NombreCliente} {objTarjeta.NombreBanco} {objTarjeta.Secuencia}");
             Assert.Equal(2, clsReporteCaja.funSelectDetalleDocumento(objDia.intCch, Ayuda.EMP, "2", "", objDia.objCaja.CAJ_ID, "0", datHoy, null).Count);
+            // no start date: no lower bound
+            Assert.Equal(4, clsReporteCaja.funSelectDetalleDocumento(objDia.intCch, Ayuda.EMP, "", "", objDia.objCaja.CAJ_ID, "0", null, datHoy).Count);
         }
 
         [Fact]
