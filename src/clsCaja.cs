@@ -132,7 +132,7 @@ namespace CajaLogica
 
         /// <summary>
         /// The user for the update is taken from CAJ_USUARIO_CREA, not CAJ_USUARIO_MODIFICA, so
-        /// callers must fill that field. NonQuery's result is converted to int as the return value.
+        /// callers must fill that field. NonQuery's count of affected rows is the return value.
         /// </summary>
         public static int funUpdate(clsCaja objGuardar)
         {
@@ -147,7 +147,7 @@ namespace CajaLogica
             intCounter += 1; arrParam[intCounter] = new SqlParameter("@varCajHost", objGuardar.CAJ_HOST);
             intCounter += 1; arrParam[intCounter] = new SqlParameter("@intEmpId", objGuardar.EMP_ID);
             
-            intIdRet = Convert.ToInt32(SqlData.NonQuery(Constantes.BDD_PUNTO_VENTA,strSP, arrParam));
+            intIdRet = SqlData.NonQuery(Constantes.BDD_PUNTO_VENTA,strSP, arrParam);
 
             return intIdRet;
         }

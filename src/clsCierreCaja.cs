@@ -367,7 +367,7 @@ namespace CajaLogica
             arrParametros[++intIndice] = new SqlParameter("@decMonto", objGuardar.CCH_MONTO);
             arrParametros[++intIndice] = new SqlParameter("@intEmpId", intEmpId);
             arrParametros[++intIndice] = new SqlParameter("@intEstado", objGuardar.CCH_ESTADO);
-            intRetorno = Convert.ToInt32(Datos.SqlData.NonQuery(Datos.Constantes.BDD_PUNTO_VENTA, strSP, arrParametros));
+            intRetorno = Datos.SqlData.NonQuery(Datos.Constantes.BDD_PUNTO_VENTA, strSP, arrParametros);
             return intRetorno;
         }
 

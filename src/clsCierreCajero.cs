@@ -62,7 +62,7 @@ namespace CajaLogica
             parametros[intIndice] = new SqlParameter("@intEmpId", intEmpId);
             intIndice++;
             parametros[intIndice] = new SqlParameter("@varUsuario", varUsuario);
-            return Convert.ToInt32(SqlData.NonQuery(Constantes.BDD_PUNTO_VENTA, strSP, parametros));
+            return SqlData.NonQuery(Constantes.BDD_PUNTO_VENTA, strSP, parametros);
         }
 
         /// <summary>

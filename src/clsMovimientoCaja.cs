@@ -139,7 +139,7 @@ namespace CajaLogica
             i++; sqlPara[i] = new SqlParameter("@intEmpId", intEmpID);
             i++; sqlPara[i] = new SqlParameter("@varUsuario", objGuardar.CMV_USUARIO_CREA);
             i++; sqlPara[i] = new SqlParameter("@intEstado", objGuardar.CMV_ESTADO);
-            intResultado = Convert.ToInt32(SqlData.NonQuery(Constantes.BDD_PUNTO_VENTA, strSP, sqlPara));
+            intResultado = SqlData.NonQuery(Constantes.BDD_PUNTO_VENTA, strSP, sqlPara);
             return intResultado;
         }
 
