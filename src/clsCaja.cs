@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using Datos;
-using CajaLogica;
 
 namespace CajaLogica
 {
@@ -100,8 +99,7 @@ namespace CajaLogica
             {
                 while (sdrReader.Read())
                 {
-                    clsCaja objCaja = new clsCaja();
-                    objCaja = funMake(sdrReader);
+                    clsCaja objCaja = funMake(sdrReader);
                     objCaja.EMP_ID = intEmpId;
                     lstRetorno.Add(objCaja);
                 }

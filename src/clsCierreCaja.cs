@@ -419,7 +419,7 @@ namespace CajaLogica
         /// converted without a DBNull check, so a NULL in any of them throws InvalidCastException.
         /// Only the other columns have defaults.
         /// </summary>
-        private static clsCierreCaja funMake(System.Data.SqlClient.SqlDataReader sdrReader)
+        private static clsCierreCaja funMake(SqlDataReader sdrReader)
         {
             clsCierreCaja objCierreCaja = new clsCierreCaja
             {
@@ -449,7 +449,7 @@ namespace CajaLogica
         /// Same mapping as funMake, plus CCH_MONTO and CCH_TIPO_CUADRE, which the report result
         /// carries. The same three id columns must be non-NULL.
         /// </summary>
-        private static clsCierreCaja funMakeRep(System.Data.SqlClient.SqlDataReader sdrReader)
+        private static clsCierreCaja funMakeRep(SqlDataReader sdrReader)
         {
             clsCierreCaja objCierreCaja = new clsCierreCaja
             {
@@ -482,7 +482,7 @@ namespace CajaLogica
         /// Both of those stay null on the result, so callers of funSelectdatosCierreDis must not
         /// dereference them.
         /// </summary>
-        private static clsCierreCaja funMakeDis(System.Data.SqlClient.SqlDataReader sdrReader)
+        private static clsCierreCaja funMakeDis(SqlDataReader sdrReader)
         {
             clsCierreCaja objCierreCaja = new clsCierreCaja
             {                
@@ -498,7 +498,7 @@ namespace CajaLogica
         /// <summary>
         /// Both cash columns are converted with no DBNull check, so a NULL in either one throws.
         /// </summary>
-        private static clsCierreCaja funMakeEfectivo(System.Data.SqlClient.SqlDataReader sdrReader)
+        private static clsCierreCaja funMakeEfectivo(SqlDataReader sdrReader)
         {
             clsCierreCaja objCierreCaja = new clsCierreCaja
             {

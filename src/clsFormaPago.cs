@@ -96,7 +96,7 @@ namespace CajaLogica
 
                 return dt;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 throw;
             }
@@ -120,7 +120,7 @@ namespace CajaLogica
 
                 return dt;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 throw;
             }
