@@ -223,7 +223,7 @@ namespace CajaLogica
         /// </summary>
         public static decimal funEfectivoActual(int intEmpId, string strUsuario)
         {
-            decimal dblMonto = 0;
+            decimal decMonto = 0;
             try
             {
                 SqlParameter[] arrParam = new SqlParameter[3];
@@ -232,8 +232,8 @@ namespace CajaLogica
                 intCounter += 1; arrParam[intCounter] = new SqlParameter("@intEmpId", intEmpId);
                 intCounter += 1; arrParam[intCounter] = new SqlParameter("@varCajHost", strUsuario.ToUpper());
 
-                dblMonto = Convert.ToDecimal(SqlData.Scalar(Constantes.BDD_PUNTO_VENTA, strSP, arrParam));
-                return dblMonto;
+                decMonto = Convert.ToDecimal(SqlData.Scalar(Constantes.BDD_PUNTO_VENTA, strSP, arrParam));
+                return decMonto;
             }
             catch (Exception)
             {

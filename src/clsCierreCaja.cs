@@ -34,17 +34,17 @@ namespace CajaLogica
         public DateTime ACJ_FECHA { get; set; }
 
         /// <summary>
-        /// The CCH argument is stored as CCH_MONTO. CCH_USUARIO_CREA is not set here, so the insert
-        /// and close methods need it assigned separately.
+        /// CCH_USUARIO_CREA is not set here, so the insert and close methods need it assigned
+        /// separately.
         /// </summary>
-        public clsCierreCaja(int CCH_ID, DateTime CCH_FECHA, clsCaja objCaja, clsAperturaCaja objAperturaCaja, List<clsCierreCajero> objCierreCajero, decimal CCH, string CCH_USUARIO, string CCH_MOTIVO)
+        public clsCierreCaja(int CCH_ID, DateTime CCH_FECHA, clsCaja objCaja, clsAperturaCaja objAperturaCaja, List<clsCierreCajero> objCierreCajero, decimal CCH_MONTO, string CCH_USUARIO, string CCH_MOTIVO)
         {
             this.CCH_ID = CCH_ID;
             this.CCH_FECHA = CCH_FECHA;
             this.objCaja = objCaja;
             this.objAperturaCaja = objAperturaCaja;
             this.objCierreCajero = objCierreCajero;
-            this.CCH_MONTO = CCH;
+            this.CCH_MONTO = CCH_MONTO;
             this.CCH_USUARIO = CCH_USUARIO;
             this.CCH_MOTIVO = CCH_MOTIVO;
         }

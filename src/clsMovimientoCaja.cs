@@ -151,19 +151,19 @@ namespace CajaLogica
         /// </summary>
         private static clsMovimientoCaja funMake(SqlDataReader sdrReader)
         {
-            clsMovimientoCaja caja = new clsMovimientoCaja();
-            caja.ACJ_ID = Convert.ToInt32(sdrReader["ACJ_ID"]);
-            caja.CMV_ID = Convert.ToInt32(sdrReader["CMV_ID"]);
-            caja.CMV_DESCRIPCION = sdrReader["CMV_DESCRIPCION"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_DESCRIPCION"]) : "";
-            caja.CMV_ESTADO = sdrReader["CMV_ESTADO"] != DBNull.Value ? Convert.ToInt32(sdrReader["CMV_ESTADO"]) : 0;
-            caja.CMV_USUARIO_CREA = sdrReader["CMV_USUARIO_CREA"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_USUARIO_CREA"]) : "";
-            caja.CMV_DT_FEC_CREA = sdrReader["CMV_DT_FEC_CREA"] != DBNull.Value ? Convert.ToDateTime(sdrReader["CMV_DT_FEC_CREA"]) : DateTime.Today;
-            caja.CMV_USUARIO_MODIFICA = sdrReader["CMV_USUARIO_MODIFICA"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_USUARIO_MODIFICA"]) : "";
-            caja.CMV_DT_FEC_MODIFICA = sdrReader["CMV_DT_FEC_MODIFICA"] != DBNull.Value ? Convert.ToDateTime(sdrReader["CMV_DT_FEC_MODIFICA"]) : DateTime.Today;
-            caja.CMV_TIPO_MOTIVOS = sdrReader["CMV_TIPO_MOTIVOS"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_TIPO_MOTIVOS"]) : "";
-            caja.CMV_TIPO_MOV_CJ = sdrReader["CMV_TIPO_MOV_CJ"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_TIPO_MOV_CJ"]) : "";
-            caja.CMV_MONTO = sdrReader["CMV_MONTO"] != DBNull.Value ? Convert.ToDecimal(sdrReader["CMV_MONTO"]) : 0m;
-            return caja;
+            clsMovimientoCaja objMovimiento = new clsMovimientoCaja();
+            objMovimiento.ACJ_ID = Convert.ToInt32(sdrReader["ACJ_ID"]);
+            objMovimiento.CMV_ID = Convert.ToInt32(sdrReader["CMV_ID"]);
+            objMovimiento.CMV_DESCRIPCION = sdrReader["CMV_DESCRIPCION"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_DESCRIPCION"]) : "";
+            objMovimiento.CMV_ESTADO = sdrReader["CMV_ESTADO"] != DBNull.Value ? Convert.ToInt32(sdrReader["CMV_ESTADO"]) : 0;
+            objMovimiento.CMV_USUARIO_CREA = sdrReader["CMV_USUARIO_CREA"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_USUARIO_CREA"]) : "";
+            objMovimiento.CMV_DT_FEC_CREA = sdrReader["CMV_DT_FEC_CREA"] != DBNull.Value ? Convert.ToDateTime(sdrReader["CMV_DT_FEC_CREA"]) : DateTime.Today;
+            objMovimiento.CMV_USUARIO_MODIFICA = sdrReader["CMV_USUARIO_MODIFICA"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_USUARIO_MODIFICA"]) : "";
+            objMovimiento.CMV_DT_FEC_MODIFICA = sdrReader["CMV_DT_FEC_MODIFICA"] != DBNull.Value ? Convert.ToDateTime(sdrReader["CMV_DT_FEC_MODIFICA"]) : DateTime.Today;
+            objMovimiento.CMV_TIPO_MOTIVOS = sdrReader["CMV_TIPO_MOTIVOS"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_TIPO_MOTIVOS"]) : "";
+            objMovimiento.CMV_TIPO_MOV_CJ = sdrReader["CMV_TIPO_MOV_CJ"] != DBNull.Value ? Convert.ToString(sdrReader["CMV_TIPO_MOV_CJ"]) : "";
+            objMovimiento.CMV_MONTO = sdrReader["CMV_MONTO"] != DBNull.Value ? Convert.ToDecimal(sdrReader["CMV_MONTO"]) : 0m;
+            return objMovimiento;
         }
 
         #endregion
